@@ -1,0 +1,7 @@
+namespace PriceChecker.Designer.Refs.Infrastructure
+{
+    public interface IClosable
+    {
+        bool CanClose();
+    }
+}
