@@ -74,9 +74,8 @@ namespace PriceChecker.Designer.ViewModels
             _appSettingsManager = appSettingsManager;
             _updateController = new UpdatesController(updateService, _appSettingsManager, this, _messageCreator);
 
-            // These go through the undoable setter, so they are recorded in the undo history.
-            CanvasWidth = 800;
-            CanvasHeight = 600;
+            _canvasWidth = 800;
+            _canvasHeight = 600;
             UpdateRecentFiles();
         }
 
@@ -162,8 +161,10 @@ namespace PriceChecker.Designer.ViewModels
 
         private void NewFileImpl()
         {
-            // The result is ignored, and Forms stays as it was.
-            SaveProfileIfNessesery();
+            if (SaveProfileIfNessesery())
+            {
+                Load(XmlSerializationHelper.XmlSerialize(new Profile()));
+            }
         }
 
         /// <summary>

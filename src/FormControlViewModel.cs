@@ -413,6 +413,7 @@ namespace PriceChecker.Designer.ViewModels
             var result = new Control()
             {
                 Name = Name,
+                Binding = _description.Binding,
                 BackColor = BitConverter.ToInt32(new[]
                 {
                     Background.A,
