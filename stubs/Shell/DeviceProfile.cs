@@ -1,5 +1,4 @@
 // Stands in for the device shell's library: the profile model of the price-checker's screens.
-using System;
 using System.Collections.Generic;
 using System.Drawing;
 using System.Linq;
