@@ -198,7 +198,7 @@ namespace PriceChecker.Designer.ViewModels
 
         private void ItemClickedImpl(IInputElement x)
         {
-            System.Windows.Input.Keyboard.Focus(x);
+            Keyboard.Focus(x);
         }
 
         public ICommand GotFocus
